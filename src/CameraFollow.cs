@@ -1,0 +1,101 @@
+using UnityEngine;
+
+
+public class CameraFollow : MonoBehaviour {
+
+    public PlayerController trackObject;
+
+    public float offsetY = 3.5f;
+    public float smoothTime = 0.0002f;
+
+    public float totalZoomTime;
+    public float zoomOutAtSpeed;
+    public float zoomInCoef;
+
+    private float initOrtographicSize;
+    private float zoomInTimePassed;
+    private float zoomOutTimePassed;
+    private float zoomInYOffsetDelta;
+    
+    private Vector3 velocity = Vector3.zero;
+    private Transform target;
+
+    void Start()
+    {
+        target = trackObject.cameraTrack.transform;
+        initOrtographicSize = camera.orthographicSize;
+    }
+
+    void LateUpdate()
+    {
+        MoveCamera();
+
+        if (trackObject.currentSpeed < zoomOutAtSpeed)
+        {
+            zoomIn();
+            zoomOutTimePassed = 0;
+        }
+        else
+        {
+
+            zoomOut();
+            zoomInTimePassed = 0;
+        }
+
+    }
+
+    private void MoveCamera()
+    {
+        if (target)
+        {
+            Vector3 point = transform.position;
+            point.y = target.position.y - offsetY + zoomInYOffsetDelta * .5f; 
+            Vector3 velocity = new Vector3();
+            camera.transform.position = Vector3.SmoothDamp(camera.transform.position, point, ref velocity, 0.0002f, float.MaxValue, Time.deltaTime);
+        }
+    }
+
+    private void zoomIn()
+    {
+
+        if (System.Math.Round(camera.orthographicSize, 2) ==  System.Math.Round(initOrtographicSize * zoomInCoef, 2))
+        {
+            zoomInTimePassed = 0;
+            return;
+        }
+
+        zoomInTimePassed += Time.deltaTime;
+        float t = zoomInTimePassed/totalZoomTime;
+
+        if (t > 1)
+        {
+            zoomInTimePassed = 0;
+        }
+        
+        zoomInYOffsetDelta = Mathf.SmoothStep(0, offsetY * zoomInCoef, t);
+        camera.orthographicSize = Mathf.SmoothStep(initOrtographicSize, initOrtographicSize * zoomInCoef, t);
+
+    }
+
+    private void zoomOut()
+    {
+
+
+        if (camera.orthographicSize == initOrtographicSize)
+        {
+            zoomOutTimePassed = 0;
+            return;
+        }
+
+        zoomOutTimePassed += Time.deltaTime;
+        float t = zoomOutTimePassed / totalZoomTime;
+
+        if (t > 1)
+        {
+            zoomOutTimePassed = 0;
+        }
+
+        zoomInYOffsetDelta = Mathf.SmoothStep(zoomInYOffsetDelta, 0, t);
+        camera.orthographicSize = Mathf.SmoothStep(camera.orthographicSize, initOrtographicSize, t);
+    }
+ }

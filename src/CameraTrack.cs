@@ -1,0 +1,8 @@
+using UnityEngine;
+
+
+public class CameraTrack : MonoBehaviour {
+    
+    public float currentSpeed;
+
+}

@@ -1,0 +1,80 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections;
+using System.Collections.Generic;
+
+public class UIMessage : MonoBehaviour {
+
+    public  Text lblMessage;
+    string  message;
+    public  float fadeOutTime = 1.0f;
+
+    void Awake()
+    {
+        lblMessage = this.transform.GetComponent<Text>();
+
+        // The label starts fully transparent so nothing shows until a message arrives.
+        Color currentColor = lblMessage.color;
+        currentColor.a = 0f;
+        lblMessage.color = currentColor;
+    }
+
+    public void ShowMessage(string message)
+    {
+        
+        lblMessage.text = message;
+
+        Color currentColor = lblMessage.color;
+        currentColor.a = 1f;
+        lblMessage.color = currentColor;
+
+
+        // A new message starts another fade without stopping one already running, so two fades can
+        // write the alpha at once.
+        StartCoroutine(FadeText(false));
+    }//EoM
+
+
+    IEnumerator FadeText(bool fadeIn)
+    {
+
+        // Progress is measured from this start time: with fadeOutTime 1, alpha is about 0.5 half a
+        // second in.
+        float startTime = Time.time;
+        Color c = lblMessage.color;
+        Color c_invis = new Color(c.r, c.g, c.b, 0.0f);
+        Color c_vis = new Color(c.r, c.g, c.b, 1.0f);
+
+        if (fadeIn)
+        {
+
+            while (Time.time - startTime < this.fadeOutTime)
+            {
+
+                lblMessage.color = Color.Lerp(c_invis, c_vis, (Time.time - startTime) / this.fadeOutTime);
+
+                yield return new WaitForEndOfFrame();
+            }
+
+        } else
+        {
+
+            // The loop exits before the ratio reaches 1, so the last frame can leave a small
+            // non-zero alpha.
+            while (Time.time - startTime < this.fadeOutTime)
+            {
+
+                lblMessage.color = Color.Lerp(c_vis, c_invis, (Time.time - startTime) / this.fadeOutTime);
+
+                yield return new WaitForEndOfFrame();
+            }
+
+
+        }//fadeIn
+
+        
+
+    }
+
+
+}
