@@ -16,9 +16,8 @@ public class OptionsSelectController : MonoBehaviour
 			optionButtons[i].onClick.AddListener (() => OnOptionSelected(index));
 		}
 
-		// Highlights the inspector-set option at start; it must be a valid index into
-		// optionButtons.
-		OnOptionSelected (selectedIndex);
+		// Highlights the stored option at start; it must be a valid index into optionButtons.
+		OnOptionSelected (PrefsHelper.GetSteeringTypeIndex ());
 	}
 
 	private void OnOptionSelected(int index) 
@@ -30,5 +29,6 @@ public class OptionsSelectController : MonoBehaviour
 
 		optionButtons [index].image.color = new Color(0.18f,1f,0.63f);
 		selectedIndex = index;
+		PrefsHelper.SetSteering (index);
 	}
 }
