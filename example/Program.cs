@@ -96,7 +96,9 @@ public static class Program
             Button button = go.GetComponent<Button>();
             RawImage image = go.GetComponent<RawImage>();
             Image plain = go.GetComponent<Image>();
-            if (text != null && text.color.a > 0 && text.text != "") screen.AppendLine("  " + go.name + ": " + text.text);
+            // A text faded under 5% can't be read; one fading shows its alpha.
+            if (text != null && text.color.a >= 0.05f && text.text != "")
+                screen.AppendLine("  " + go.name + ": " + text.text + (text.color.a < 1 ? string.Format(CultureInfo.InvariantCulture, " (alpha {0:0.##})", text.color.a) : ""));
             if (slider != null) screen.AppendLine("  " + go.name + " slider: " + slider.value);
             if (button != null)
             {

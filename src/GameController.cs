@@ -54,6 +54,7 @@ public class GameController : MonoBehaviour {
         lblGetReady.SetActive(false);
 
         btnPause.SetActive(false);
+        steeringControls.SetActive(PrefsHelper.GetSteeringType() == PrefsHelper.SteeringType.ON_SCREEN);
 
         Transform _player = (Transform)Instantiate(playerCars[CarSelectMenuController.selectedCarIndex].transform);
         playerController = _player.GetComponent<PlayerController>();

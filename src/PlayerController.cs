@@ -70,6 +70,7 @@ public class PlayerController : MonoBehaviour {
 		touchingFence = false;
 		isBraking = false;
 		cameraTrack = FindObjectOfType<CameraTrack>();
+		steeringByTiltingPhone = PrefsHelper.GetSteeringType() == PrefsHelper.SteeringType.TILT;
 	}
 
 	void Start() {
@@ -104,6 +105,7 @@ public class PlayerController : MonoBehaviour {
 		}
 
 		UpdatePosition();
+		CheckCloseOvertake();
 		UpdateWheels();
 		UpdateEngineSound();
 
@@ -143,7 +145,10 @@ public class PlayerController : MonoBehaviour {
 
 	private void UpdatePosition() {
 		Vector2 position = this.transform.position;
-		HandleTouchInput();
+		if (steeringByTiltingPhone)
+			HandleTouchInput();
+		else
+			detectTouchInput();
 
 		//AAAAAAAAND for testing purposes, we'll allow for input from the arrow keys
 
