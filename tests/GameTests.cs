@@ -184,4 +184,83 @@ public class GameTests
         Play.Run("wait 1");
         Assert.Equal("+$202", Play.Text("money"));
     }
+
+    [Fact]
+    public void RoadPartsAreRecycledAheadAsARing()
+    {
+        Start();
+        TerrainPart[] parts = Object.FindObjectOfType<TerrainController>().terrainParts;
+        Assert.Equal((0f, 20f, 40f), (parts[0].transform.position.y, parts[1].transform.position.y, parts[2].transform.position.y));
+        player.currentSpeed = 30;
+        Play.Run("wait 2");
+        Assert.Equal((60f, 20f, 40f), (parts[0].transform.position.y, parts[1].transform.position.y, parts[2].transform.position.y));
+        Assert.Equal((true, true, true), (parts[0].gameObject.activeSelf, parts[1].gameObject.activeSelf, parts[2].gameObject.activeSelf));
+    }
+
+    [Fact]
+    public void RoadOfOnePartIsAnErrorAndTurnsOff()
+    {
+        Start();
+        TerrainController road = new GameObject("road").AddComponent<TerrainController>();
+        road.terrainParts = new TerrainPart[1];
+        Play.Run("wait 0.1");
+        Assert.False(road.gameObject.activeSelf);
+        Assert.Equal("error: there must be at least 2 terrain parts", Host.Log.Single());
+    }
+
+    [Fact]
+    public void CameraFollowsTheTrackAndZoomsBySpeed()
+    {
+        Start();
+        Camera camera = Object.FindObjectOfType<Camera>();
+        Play.Run("wait 1.1");
+        Assert.Equal(4f, camera.orthographicSize, 2);
+        Assert.Equal(Play.Find("camera_track").transform.position.y - 3.5f + 3.5f * 0.8f * 0.5f, camera.transform.position.y, 2);
+        player.currentSpeed = 9;
+        Play.Run("wait 1.1");
+        Assert.Equal(5f, camera.orthographicSize, 2);
+    }
+
+    [Fact]
+    public void PauseFreezesAndItsMenuResumesRestartsOrQuits()
+    {
+        Start();
+        Play.Run("key escape", "wait 1");
+        float y = player.transform.position.y;
+        Assert.Equal((0f, y), (Time.timeScale, player.transform.position.y));
+        Play.Run("click resume", "wait 1");
+        Assert.True(player.transform.position.y > y + 2.9f);
+        Play.Run("click pause", "click restart");
+        Assert.Equal(("Tap to start", 0f), (Play.Text("get_ready"), Object.FindObjectOfType<PlayerController>().transform.position.y));
+        Play.Run("key escape", "click quit");
+        Assert.Equal((0, 1f, "com.ixmelix.unity.NativeHandler.showInterstitial()"), (Application.loadedLevel, Time.timeScale, Host.Log.Last()));
+    }
+
+    [Fact]
+    public void MessageShowsAtOnceAndFadesOut()
+    {
+        Start();
+        Text label = Play.Find("message").GetComponent<Text>();
+        Assert.Equal(0, label.color.a);
+        label.GetComponent<UIMessage>().ShowMessage("hello");
+        Assert.Equal(1, label.color.a);
+        Play.Run("wait 0.5");
+        Assert.Equal(0.5f, label.color.a, 1);
+        Play.Run("wait 0.6");
+        Assert.InRange(label.color.a, 0, 0.05f);
+    }
+
+    [Fact]
+    public void SkidTrailsAndExplosionsGoOnTheirLayers()
+    {
+        Start();
+        Renderer skid = player.transform.FindChild("skid_right").GetComponent<TrailRenderer>();
+        Assert.Equal(("skids", 1), (skid.sortingLayerName, skid.sortingOrder));
+        ParticleSystem explosion = player.InstantiateExplosion(player.explosionEffect, new Vector3(1, 2, 0));
+        Assert.Equal(("particles", 0.5f), (explosion.renderer.sortingLayerName, explosion.transform.position.z));
+        Play.Run("wait 0.9");
+        Assert.NotNull(Play.Find("explosion(Clone)"));
+        Play.Run("wait 0.2");
+        Assert.Null(Play.Find("explosion(Clone)"));
+    }
 }
