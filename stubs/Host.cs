@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's player loop, levels, time, input, screen, randomness, PlayerPrefs and log:
+// Stand-in for the Unity engine's player loop, levels, time, input, screen, randomness, PlayerPrefs and Debug's log:
 // Unity is not rebuilt; the start registers one builder per level (scenes are not written) and runs the frames.
 using System;
 using System.Collections;
@@ -261,8 +261,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) { Host.Log.Add(message.ToString()); }
-
         public static void LogError(object message) { Host.Log.Add("error: " + message); }
 
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
