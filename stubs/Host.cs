@@ -83,8 +83,7 @@ namespace UnityEngine
                 if (d.Key <= Time.now + 1e-9)
                 {
                     destroys.Remove(d);
-                    var go = d.Value as GameObject;
-                    if (go != null) Remove(go); else d.Value.destroyed = true;
+                    Remove((GameObject)d.Value);
                 }
             Input.pressed.Clear();
             Input.mouseDown = false;

@@ -150,7 +150,7 @@ namespace UnityEngine
     {
         public GameObject gameObject;
 
-        public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
+        public override string name { get { return gameObject.name; } }
         public Transform transform { get { return gameObject.transform; } }
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public Camera camera { get { return GetComponent<Camera>(); } }
