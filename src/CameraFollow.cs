@@ -50,8 +50,7 @@ public class CameraFollow : MonoBehaviour {
         {
             Vector3 point = transform.position;
             point.y = target.position.y - offsetY + zoomInYOffsetDelta * .5f; 
-            Vector3 velocity = new Vector3();
-            camera.transform.position = Vector3.SmoothDamp(camera.transform.position, point, ref velocity, 0.0002f, float.MaxValue, Time.deltaTime);
+            camera.transform.position = Vector3.SmoothDamp(camera.transform.position, point, ref velocity, smoothTime, float.MaxValue, Time.deltaTime);
         }
     }
 

@@ -63,6 +63,7 @@ public class EnemyController : MonoBehaviour
         isActionTaken = false;
         isCloseOvertaken = false;
         isThief = false;
+        hitDetected = false;
         thiefMark.gameObject.SetActive(false);
         state = State.NORMAL;
     }

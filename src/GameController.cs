@@ -109,7 +109,7 @@ public class GameController : MonoBehaviour {
 
     void Update()
     {
-        if(Input.GetKeyDown(KeyCode.Escape)) 
+        if(Input.GetKeyDown(KeyCode.Escape) && state != State.GAME_OVER) 
             changeState(State.PAUSED);
 
         if(state != State.READY)

@@ -390,8 +390,8 @@ public class PlayerController : MonoBehaviour {
 	private void UpdateEngineSound() {
 
 		int i;
-		// i becomes the first gear whose limit is above the current speed.
-		for (i = 0; i < gearRatio.Length; i++) {
+		// i becomes the first gear whose limit is above the current speed, else the last gear.
+		for (i = 0; i < gearRatio.Length - 1; i++) {
 			if(gearRatio[i] > currentSpeed ) {
 				break;
 			}
@@ -408,8 +408,8 @@ public class PlayerController : MonoBehaviour {
 		}
 
 		// Pitch runs from 1 to 2 inside each gear band; e.g. bands {10,20} at speed 15 give
-		// (15-10)/(20-10)+1 = 1.5. When the speed is at or above every limit, i equals
-		// gearRatio.Length.
+		// (15-10)/(20-10)+1 = 1.5. At or above the last limit the top band goes on, with pitch
+		// 2 and over.
 		float pitch = ((currentSpeed - nextGear) / (currentGear - nextGear)) + 1;
 
 		this.audio.pitch = pitch; 

@@ -43,9 +43,8 @@ public class TrafficGenerator : MonoBehaviour
     void GenerateVehicle(int laneIndex)
     {
 
-        // The check is strictly greater, so up to maxActiveVehicles + 1 cars can be active at
-        // once.
-        if (vehicleCount > maxActiveVehicles)
+        // At most maxActiveVehicles cars are active at once.
+        if (vehicleCount >= maxActiveVehicles)
         {
             return;
         }

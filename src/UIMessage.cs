@@ -29,8 +29,8 @@ public class UIMessage : MonoBehaviour {
         lblMessage.color = currentColor;
 
 
-        // A new message starts another fade without stopping one already running, so two fades can
-        // write the alpha at once.
+        // A new message stops the fade of the one before, so only one fade writes the alpha.
+        StopAllCoroutines();
         StartCoroutine(FadeText(false));
     }//EoM
 
@@ -59,8 +59,7 @@ public class UIMessage : MonoBehaviour {
         } else
         {
 
-            // The loop exits before the ratio reaches 1, so the last frame can leave a small
-            // non-zero alpha.
+            // The loop exits before the ratio reaches 1, so the alpha is set to zero after it.
             while (Time.time - startTime < this.fadeOutTime)
             {
 
@@ -68,6 +67,7 @@ public class UIMessage : MonoBehaviour {
 
                 yield return new WaitForEndOfFrame();
             }
+            lblMessage.color = c_invis;
 
 
         }//fadeIn

@@ -123,6 +123,8 @@ namespace UnityEngine
             Step(r);
         }
 
+        internal static void StopCoroutines(MonoBehaviour owner) { routines.RemoveAll(r => r.owner == owner); }
+
         static void Step(Routine r)
         {
             if (!r.owner || !r.owner.gameObject.activeInHierarchy || !r.body.MoveNext())

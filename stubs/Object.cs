@@ -173,6 +173,8 @@ namespace UnityEngine
 
         public void StartCoroutine(string methodName) { StartCoroutine((IEnumerator)Host.Call(this, methodName)); }
 
+        public void StopAllCoroutines() { Host.StopCoroutines(this); }
+
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, next = Time.now + time, rate = repeatRate });

@@ -56,6 +56,10 @@ public class GameTests
         Play.Run("touch 1000", "wait 5");
         Assert.Equal(8f, player.currentSpeed, 1);
         Assert.Equal(("Speed: 80", "Distance: 0.03", "+$3"), (Play.Text("speed"), Play.Text("distance"), Play.Text("money")));
+        Assert.Equal(1.6f, player.audio.pitch, 2);
+        player.gearRatio = new[] { 5, 8 };
+        Play.Run("wait 0.1");
+        Assert.Equal((player.currentSpeed - 5) / 3 + 1, player.audio.pitch, 2);
         Play.Run("touch 100", "wait 0.1");
         Assert.NotNull(Play.Find("lights"));
         Assert.True(player.transform.FindChild("skid_left").GetComponent<TrailRenderer>().enabled);
@@ -123,7 +127,7 @@ public class GameTests
         {
             Play.Run("wait 0.0167");
             var active = Host.objects.Select(go => go.GetComponent<EnemyController>()).Where(e => e != null && e.gameObject.activeInHierarchy).ToList();
-            Assert.InRange(active.Count, 0, 5);
+            Assert.InRange(active.Count, 0, 4);
             foreach (EnemyController e in active.Where(e => seen.Add(e)))
             {
                 Assert.InRange(e.transform.position.y - player.transform.position.y, 30, 50);
@@ -169,6 +173,8 @@ public class GameTests
         Assert.NotNull(Play.Find("game_over"));
         Assert.Equal(1400, PrefsHelper.GetMoney());
         Assert.Equal("com.ixmelix.unity.NativeHandler.showInterstitial()", Host.Log.Last());
+        Play.Run("key escape");
+        Assert.Null(Play.Find("pause_menu"));
     }
 
     [Fact]
@@ -247,7 +253,7 @@ public class GameTests
         Play.Run("wait 0.5");
         Assert.Equal(0.5f, label.color.a, 1);
         Play.Run("wait 0.6");
-        Assert.InRange(label.color.a, 0, 0.05f);
+        Assert.Equal(0, label.color.a);
     }
 
     [Fact]
