@@ -11,7 +11,7 @@ namespace UnityEngine
     public static class Host
     {
         internal class Invocation { public MonoBehaviour owner; public string method; public double next; public float rate; }
-        class Routine { public MonoBehaviour owner; public IEnumerator body; public object wait; public int frame; public double until; }
+        internal class Routine { public MonoBehaviour owner; public IEnumerator body; public object wait; public int frame; public double until; }
 
         public static readonly List<Action> Levels = new List<Action>();
         public static readonly List<string> Log = new List<string>();
@@ -20,7 +20,7 @@ namespace UnityEngine
         internal static int pendingLevel = -1;
         internal static List<Invocation> invokes = new List<Invocation>();
         internal static List<KeyValuePair<double, Object>> destroys = new List<KeyValuePair<double, Object>>();
-        static List<Routine> routines = new List<Routine>();
+        internal static List<Routine> routines = new List<Routine>();
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
         static bool building;
         static double fixedTime;
@@ -122,8 +122,6 @@ namespace UnityEngine
             routines.Add(r);
             Step(r);
         }
-
-        internal static void StopCoroutines(MonoBehaviour owner) { routines.RemoveAll(r => r.owner == owner); }
 
         static void Step(Routine r)
         {

@@ -173,7 +173,7 @@ namespace UnityEngine
 
         public void StartCoroutine(string methodName) { StartCoroutine((IEnumerator)Host.Call(this, methodName)); }
 
-        public void StopAllCoroutines() { Host.StopCoroutines(this); }
+        public void StopAllCoroutines() { Host.routines.RemoveAll(r => r.owner == this); }
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
