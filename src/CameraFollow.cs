@@ -12,7 +12,7 @@ public class CameraFollow : MonoBehaviour {
     public float zoomOutAtSpeed;
     public float zoomInCoef;
 
-    private float initOrtographicSize;
+    private float initOrthographicSize;
     private float zoomInTimePassed;
     private float zoomOutTimePassed;
     private float zoomInYOffsetDelta;
@@ -23,7 +23,7 @@ public class CameraFollow : MonoBehaviour {
     void Start()
     {
         target = trackObject.cameraTrack.transform;
-        initOrtographicSize = camera.orthographicSize;
+        initOrthographicSize = camera.orthographicSize;
     }
 
     void LateUpdate()
@@ -57,7 +57,7 @@ public class CameraFollow : MonoBehaviour {
     private void zoomIn()
     {
 
-        if (System.Math.Round(camera.orthographicSize, 2) ==  System.Math.Round(initOrtographicSize * zoomInCoef, 2))
+        if (System.Math.Round(camera.orthographicSize, 2) ==  System.Math.Round(initOrthographicSize * zoomInCoef, 2))
         {
             zoomInTimePassed = 0;
             return;
@@ -72,7 +72,7 @@ public class CameraFollow : MonoBehaviour {
         }
         
         zoomInYOffsetDelta = Mathf.SmoothStep(0, offsetY * zoomInCoef, t);
-        camera.orthographicSize = Mathf.SmoothStep(initOrtographicSize, initOrtographicSize * zoomInCoef, t);
+        camera.orthographicSize = Mathf.SmoothStep(initOrthographicSize, initOrthographicSize * zoomInCoef, t);
 
     }
 
@@ -80,7 +80,7 @@ public class CameraFollow : MonoBehaviour {
     {
 
 
-        if (camera.orthographicSize == initOrtographicSize)
+        if (camera.orthographicSize == initOrthographicSize)
         {
             zoomOutTimePassed = 0;
             return;
@@ -95,6 +95,6 @@ public class CameraFollow : MonoBehaviour {
         }
 
         zoomInYOffsetDelta = Mathf.SmoothStep(zoomInYOffsetDelta, 0, t);
-        camera.orthographicSize = Mathf.SmoothStep(camera.orthographicSize, initOrtographicSize, t);
+        camera.orthographicSize = Mathf.SmoothStep(camera.orthographicSize, initOrthographicSize, t);
     }
  }

@@ -17,7 +17,7 @@ public class EnemyController : MonoBehaviour
     public PlayerController playerController;
     public TrafficGenerator trafficGenerator;
 
-    private float lenght;
+    private float length;
     private float takeActionAtDistance = 10f;
 
     public enum State { NORMAL, SWITCHING_RIGHT, SWITCHING_LEFT }
@@ -49,7 +49,7 @@ public class EnemyController : MonoBehaviour
 
     void Start()
     {
-        lenght = front.position.y - back.position.y;
+        length = front.position.y - back.position.y;
     }
 
     public void SetThiefModeOn()

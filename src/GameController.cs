@@ -38,7 +38,7 @@ public class GameController : MonoBehaviour {
     private int moneyTotal;
 
 
-    public bool rightCrtlDown;
+    public bool rightCtrlDown;
     public bool leftCtrlDown;
 
     public bool gasPressed;
@@ -221,12 +221,12 @@ public class GameController : MonoBehaviour {
 
     public void OnCtrlRightDown()
     {
-        rightCrtlDown = true;
+        rightCtrlDown = true;
     }
 
     public void OnCtrlRightUp()
     {
-        rightCrtlDown = false;
+        rightCtrlDown = false;
     }
 
     public void OnCtrlLeftDown()

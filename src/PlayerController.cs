@@ -307,7 +307,7 @@ public class PlayerController : MonoBehaviour {
 			state = State.NORMAL;
 		}
 
-		if (gameController.rightCrtlDown) 
+		if (gameController.rightCtrlDown) 
 		{
 			xAxis += 0.01f;
 		}
@@ -397,20 +397,20 @@ public class PlayerController : MonoBehaviour {
 			}
 		}
 
-		float nextGear;
+		float previousGear;
 		float currentGear;
 		if (i == 0) { 
-			nextGear = 0; 
+			previousGear = 0; 
 			currentGear = gearRatio[i];
 		} else { 
-			nextGear = gearRatio[i-1];
+			previousGear = gearRatio[i-1];
 			currentGear = gearRatio[i];
 		}
 
 		// Pitch runs from 1 to 2 inside each gear band; e.g. bands {10,20} at speed 15 give
 		// (15-10)/(20-10)+1 = 1.5. At or above the last limit the top band goes on, with pitch
 		// 2 and over.
-		float pitch = ((currentSpeed - nextGear) / (currentGear - nextGear)) + 1;
+		float pitch = ((currentSpeed - previousGear) / (currentGear - previousGear)) + 1;
 
 		this.audio.pitch = pitch; 
 

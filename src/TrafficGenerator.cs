@@ -88,11 +88,11 @@ public class TrafficGenerator : MonoBehaviour
             v.SetThiefModeOn();
         }
 
-        float cameraY = playerController.transform.position.y;
+        float playerY = playerController.transform.position.y;
 
         // Cars spawn 30 to 50 units ahead of the player with the default distances.
-        float minGenerationPositionY = cameraY + this.minGenerationDistance;
-        float maxGenerationPositionY = cameraY + this.maxGenerationDistance;
+        float minGenerationPositionY = playerY + this.minGenerationDistance;
+        float maxGenerationPositionY = playerY + this.maxGenerationDistance;
 
         float genPosY = Random.Range(minGenerationPositionY, maxGenerationPositionY);
 
