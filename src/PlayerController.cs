@@ -373,8 +373,8 @@ public class PlayerController : MonoBehaviour {
 				controller.Destroy ();
 				lifesCount--;
 				gameController.LifeLostMessage ();
-				// After a lost life the speed drops back to the minimum of 3.
-				currentSpeed = 3.0f;
+				// After a lost life the speed drops back to the minimum.
+				currentSpeed = minSpeed;
 			} else {
 
 

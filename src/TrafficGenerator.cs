@@ -36,7 +36,7 @@ public class TrafficGenerator : MonoBehaviour
     private void LateUpdate()
     {
 
-        GenerateVehicle(Random.Range(0, 4));
+        GenerateVehicle(Random.Range(0, lanePositions.Length));
     }
 
 
