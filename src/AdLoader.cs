@@ -72,7 +72,7 @@ public class AdLoader : MonoBehaviour {
 
         if (www.error == null)
         {
-            image.texture = (Texture) www.texture;
+            image.texture = www.texture;
 
             image.color = new Color(1, 1, 1, 1);
             IsReady = true;

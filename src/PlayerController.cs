@@ -327,30 +327,26 @@ public class PlayerController : MonoBehaviour {
 		if(currentSpeed < (minSpeed + 1))
 			return;
 
-		float newSpeed = Mathf.Clamp (currentSpeed + deceleration * Time.deltaTime, minSpeed, maxSpeed);
-		currentSpeed = newSpeed;
+		currentSpeed = Mathf.Clamp (currentSpeed + deceleration * Time.deltaTime, minSpeed, maxSpeed);
 		isBraking = false;
 
 	}
 
 	//Speed up with respect to time
 	private void speedUp() {
-		float newSpeed = Mathf.Clamp (currentSpeed + accelerationZ * Time.deltaTime, minSpeed, maxSpeed);
-		currentSpeed = newSpeed;
+		currentSpeed = Mathf.Clamp (currentSpeed + accelerationZ * Time.deltaTime, minSpeed, maxSpeed);
 		isBraking = false;
 	}
 
 	//Slow down with respect to time
 	private void slowDown() {
-		float newSpeed = Mathf.Clamp (currentSpeed + brakeDeccelerationZ * Time.deltaTime, minSpeed, maxSpeed);
-		currentSpeed = newSpeed;
+		currentSpeed = Mathf.Clamp (currentSpeed + brakeDeccelerationZ * Time.deltaTime, minSpeed, maxSpeed);
 		isBraking = true;
 	}
 
 	//Slow down because of fence slightly (remember, we can't change last frame's speed because that led to fence sliding)
 	private void fenceSlowDown() {
-		float newSpeed = Mathf.Clamp (currentSpeed + fenceDeccelerationZ * Time.deltaTime, minSpeed, maxSpeed);
-		currentSpeed = newSpeed;
+		currentSpeed = Mathf.Clamp (currentSpeed + fenceDeccelerationZ * Time.deltaTime, minSpeed, maxSpeed);
 	}
 
 	void OnTriggerEnter2D(Collider2D other) { //This event handler is called for whatever collides with your car.

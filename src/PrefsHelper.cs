@@ -29,15 +29,12 @@ public class PrefsHelper {
 
 	public static bool IsCarUnlocked(int carIndex) {
 		// Any stored value counts as unlocked, 0 included; only a missing key (-1) means locked.
-		int isUnlocked = PlayerPrefs.GetInt ("car_unlocked_" + carIndex, -1);
-		return  isUnlocked == -1 ? false : true;
+		return PlayerPrefs.GetInt ("car_unlocked_" + carIndex, -1) != -1;
 	}
 
 	public static bool IsSoundOn() {
 		// An unset key reads as on, while any value other than 1 reads as off.
-		int val = PlayerPrefs.GetInt("is_sound_on", 1);
-		bool isPreferenceOn = val == 1 ? true : false;
-		return isPreferenceOn;
+		return PlayerPrefs.GetInt("is_sound_on", 1) == 1;
 	}
 		
 	public static void SetSoundOn(bool status) {
@@ -46,9 +43,7 @@ public class PrefsHelper {
 	}
 
 	public static bool IsMusicOn() {
-		int val = PlayerPrefs.GetInt("is_music_on", 1);
-		bool isPreferenceOn = val == 1 ? true : false;
-		return isPreferenceOn;
+		return PlayerPrefs.GetInt("is_music_on", 1) == 1;
 	}
 	
 	public static void SetMusicOn(bool status) {

@@ -44,8 +44,7 @@ public class RatingDialog : MonoBehaviour {
 	}
 
 	private bool IsRatingAsked() {
-		int val = PlayerPrefs.GetInt ("ratings_asked", 0);
-		return val == 1 ? true : false;
+		return PlayerPrefs.GetInt ("ratings_asked", 0) == 1;
 	}
 
 	private void SetRatingAsked() {

@@ -33,7 +33,7 @@ public class TerrainController : MonoBehaviour
         for (int i = 0; i < terrainParts.Length; i++)
         {
             //active the first two only
-            bool showTerrain = (i < 2) ? true : false;
+            bool showTerrain = i < 2;
 
             //the first terrain part starts with the TerrainController y
             //rest all will be arranged
